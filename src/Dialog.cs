@@ -78,3 +78,12 @@ public struct DialogPhrase {
         this.emotion = emotion;
     }
 }
+
+public enum emotions {
+    Neutral,
+    Talking,
+    Acknowledging,
+    HandsForwardGesture,
+    HeadGesture,
+    LookAwayGesture
+}

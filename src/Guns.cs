@@ -94,9 +94,9 @@ public abstract class FireWeapon : Weapon {
 		wm.aim.solver.SetIKPositionWeight(0);
 		wm.human.anim.SetBool("Shot", false);
 		wm.human.anim.SetTrigger("Reload");
-		// Takes a whole magazine from reserve even if less remains, so reserve can go negative.
-		ammo -= charger;
-		inCharger = charger;
+		// Takes a whole magazine from reserve, or what remains when less is left.
+		inCharger = Mathf.Min(ammo, charger);
+		ammo -= inCharger;
 		yield return reloadDelay;
 		wm.isAttack = false;
 

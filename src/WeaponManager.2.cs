@@ -134,3 +134,10 @@ public class WeaponManager : MonoBehaviour
 		weapon[weapon.Count-1].Init(this, 0);
 	}
 }
+
+[Serializable]
+public class WeaponType
+{
+	public Weapons type;
+	public int ammo;
+}

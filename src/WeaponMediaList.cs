@@ -22,3 +22,11 @@ public class WeaponMediaList : MonoBehaviour
 		return Array.Find<WeaponMedia>(weaponMedia, el => el.type.ToString() == name);
 	}
 }
+
+[Serializable]
+public class WeaponMedia
+{
+	public Weapons type;
+	public AudioClip sound;
+	public Sprite img;
+}

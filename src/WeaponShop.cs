@@ -68,3 +68,21 @@ public class WeaponShop : MonoBehaviour {
 				Destroy(t.GetChild(i).gameObject);
 	}
 }
+
+[System.Serializable]
+public class WeaponShopItems
+{
+	public Weapons type;
+	public int cost;
+}
+
+/// <summary>
+/// The Ammunation's trigger: the player reaching it, on foot or in the car it drives, opens the shop.
+/// </summary>
+public class Ammunation : MonoBehaviour {
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.transform == Player.t || (Player.human.car != null && other.transform == Player.human.car.t))
+			UI.ShowWeaponShop();
+	}
+}

@@ -109,3 +109,12 @@ public class PunchTrigger : MonoBehaviour {
 		}
 	}
 }
+
+/// <summary>
+/// The weapon kinds; each name is the name of its weapon class.
+/// </summary>
+public enum Weapons {
+	Fist,
+	Pistol,
+	Rifle
+}
