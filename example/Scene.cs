@@ -168,7 +168,9 @@ public static class Scene {
 		Character("Player", 0, 0, 0, player: true, weapons: Weapon(Weapons.Fist, 0));
 
 		GameObject rig = New("MyCamera", null);
-		rig.AddComponent<MyCamera>().turnSmoothing = 10;
+		MyCamera myCamera = rig.AddComponent<MyCamera>();
+		myCamera.moveSpeed = 5;
+		myCamera.turnSmoothing = 10;
 		rig.AddComponent<FPSDisplay>();
 		GameObject cam = New("Main Camera", rig.transform, 0, 2, -6.5f);
 		cam.tag = "MainCamera";

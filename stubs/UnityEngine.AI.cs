@@ -36,6 +36,9 @@ namespace UnityEngine.AI {
 
 		public void Stop() { isStopped = true; }
 
+		// A deactivated agent loses its path.
+		void OnDisable() { hasPath = false; }
+
 		void Update() {
 			Vector3 v = desiredVelocity;
 			if (v == Vector3.zero) return;
