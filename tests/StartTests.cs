@@ -49,6 +49,7 @@ public class StartTests : GameTest {
 		Assert.Contains("  HelpText: Touch the lower left", Play("wait 3", "screen"));
 		Assert.DoesNotContain("  HelpText", Play("wait 9.2", "screen"));
 		UI.ShowBlackScreen(true);
+		Car("Car1").go.SetActive(true);
 		UI.ShowMarker(Car("Car1").t);
 		string o = Play("screen");
 		Assert.Contains("  black screen", o);
