@@ -40,6 +40,11 @@ public abstract class GameTest {
 		return output.ToString().Substring(from);
 	}
 
+	/// <summary>
+	/// All that was printed since the scene loaded.
+	/// </summary>
+	protected string Printed => output.ToString();
+
 	protected static Human HumanOf(string root) => GameObject.Find(root).GetComponentInChildren<Human>();
 
 	protected static EnterExitCar Car(string name) => EnterExitManager.GetByName(name);
