@@ -45,7 +45,7 @@ public abstract class GameTest {
 	/// </summary>
 	protected string Printed => output.ToString();
 
-	protected static Human HumanOf(string root) => GameObject.Find(root).GetComponentInChildren<Human>();
+	protected static Human HumanOf(string root) => GameObject.Find(root).transform.Find("Human").GetComponent<Human>();
 
 	protected static EnterExitCar Car(string name) => EnterExitManager.GetByName(name);
 
