@@ -62,12 +62,17 @@ public static class Program {
 			return;
 		}
 		PointerEventData data = new PointerEventData(EventSystem.current) { position = (Vector2)go.transform.position + new Vector2(x, y) };
-		if (down)
-			foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go)) h.OnPointerDown(data);
-		if (up)
-			foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go)) h.OnPointerUp(data);
-		Button button = go.GetComponent<Button>();
-		if (down && up && button != null && button.enabled) button.onClick.Invoke();
+		// As Unity's event system does, a handler's exception is logged and the game goes on.
+		try {
+			if (down)
+				foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go)) h.OnPointerDown(data);
+			if (up)
+				foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go)) h.OnPointerUp(data);
+			Button button = go.GetComponent<Button>();
+			if (down && up && button != null && button.enabled) button.onClick.Invoke();
+		} catch (Exception e) {
+			Debug.LogException(e);
+		}
 	}
 
 	static T[] Handlers<T>(GameObject go) => go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.enabled).ToArray();

@@ -34,6 +34,14 @@ public class WeaponTests : GameTest {
 	}
 
 	[Fact]
+	public void BuyingWithNoRowSelectedPrintsTheErrorAndTheGameGoesOn() {
+		OpenShop(300);
+		Assert.StartsWith("NullReferenceException: ", Play("tap Buy"));
+		Assert.Contains("  Money: 300$", Play("wait 1", "screen"));
+		Assert.Contains("Ammo: 0 / 9", Play("tap Rifle", "tap Pistol", "tap Buy"));
+	}
+
+	[Fact]
 	public void BuyIsRefusedUnder300() {
 		OpenShop(299);
 		Assert.DoesNotContain("Money", Play("tap Pistol", "tap Buy"));
