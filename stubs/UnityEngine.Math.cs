@@ -2,6 +2,7 @@
 // Bounds): the members the game's scripts call, with Unity's conventions (left-handed, +Z forward,
 // Euler angles in degrees applied Z, X, then Y).
 using System;
+using System.Globalization;
 
 namespace UnityEngine {
 	public struct Vector3 {
@@ -28,7 +29,7 @@ namespace UnityEngine {
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && this == v;
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
-		public override string ToString() => string.Format("({0:0.0}, {1:0.0}, {2:0.0})", x, y, z);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", x, y, z);
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -54,7 +55,7 @@ namespace UnityEngine {
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static Vector2 ClampMagnitude(Vector2 v, float max) => v.magnitude > max ? v / (v.magnitude / max) : v;
-		public override string ToString() => string.Format("({0:0.0}, {1:0.0})", x, y);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", x, y);
 	}
 
 	public struct Quaternion {
