@@ -129,7 +129,6 @@ namespace UnityEngine {
 	public static class Mathf {
 		public const float Rad2Deg = 57.29578f, Deg2Rad = 0.01745329f;
 		public static int Min(int a, int b) => Math.Min(a, b);
-		public static float Min(float a, float b) => Math.Min(a, b);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
