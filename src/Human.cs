@@ -220,6 +220,7 @@ public class Human:MonoBehaviour
 		SetPositionAndRotation(hospital.position - Vector3.right * 15, -90);
 		pm.state = PuppetMaster.State.Alive;
 		hp = 100;
+		UI.UpdateHealthBar(hp);
 		MyCamera.UpdateTarget();
 		yield return wait;
 		UI.ShowBlackScreen(false);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace RootMotion.Dynamics {
 	public class PuppetMaster : MonoBehaviour {
-		public enum Mode { Active, Kinematic, Disabled }
+		public enum Mode { Active, Disabled }
 		public enum State { Alive, Dead }
 		public struct StateSettings {
 			public static StateSettings Default => new StateSettings();

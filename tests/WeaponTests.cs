@@ -97,7 +97,7 @@ public class WeaponTests : GameTest {
 		Assert.Contains("Ammo: 0 / 25", o);
 		Assert.Contains("sound: Rifle", o);
 		Play("release Attack", "wait 0.5");
-		Assert.False(Player.human.anim.GetBool("Shot"));
+		Assert.Equal(0, Player.human.anim.GetFloat("Shot"));
 	}
 
 	[Fact]
@@ -126,7 +126,9 @@ public class WeaponTests : GameTest {
 		Assert.Equal(new Vector3(-35, 0, -20), Player.t.position);
 		Assert.Equal(100, Player.human.hp);
 		Assert.Equal(PuppetMaster.State.Alive, Player.human.pm.state);
-		Assert.DoesNotContain("black screen", Play("wait 2", "screen"));
+		string back = Play("wait 2", "screen");
+		Assert.DoesNotContain("black screen", back);
+		Assert.Contains("  HealthBar: 150", back);
 	}
 
 	[Fact]
