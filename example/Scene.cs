@@ -119,6 +119,10 @@ public static class Scene {
 		Transform forearm = New("mixamorig:RightForeArm", arm, 0.25f).transform;
 		Transform hand = New("mixamorig:RightHand", forearm, 0.25f).transform;
 		Transform leftHand = New("mixamorig:LeftHand", spine2, -0.6f, 0.1f).transform;
+		// The punch clips' placeholder: the right hand out ahead of the chest and back in 0.12 s.
+		anim.punchBone = hand;
+		anim.punchReach = new Vector3(0.1f, 1.4f, 0.7f);
+		anim.punchTime = 0.12f;
 		Transform leftLeg = New("mixamorig:LeftUpLeg", hips, -0.1f).transform;
 		Transform rightLeg = New("mixamorig:RightUpLeg", hips, 0.1f).transform;
 

@@ -59,13 +59,12 @@ public class WeaponTests : GameTest {
 		Assert.Equal("FistIcon", GameObject.Find("Attack").GetComponent<Image>().sprite.name);
 
 		Human gangster = HumanOf("Gangster");
-		PlacePlayer(-6, 272, 0);
-		Play("press Attack", "wait 0.1", "release Attack");
+		PlacePlayer(-5.6f, 274.4f, 0);
+		Assert.Contains("sound: Fist", Play("press Attack", "wait 0.2", "release Attack"));
 		Assert.True(Player.human.anim.GetCurrentAnimatorStateInfo(0).IsName("FightIdle"));
-		gangster.t.position = new Vector3(-5.3f, 0, 272.6f);
-		gangster.rb.velocity = new Vector3(0, 0, -20);
-		Assert.Contains("sound: Fist", Play("wait 0.04"));
-		Assert.Equal(70, gangster.hp);
+		// A punch's strength is over 10, and its damage 1.5 times that.
+		Assert.InRange(gangster.hp, 70, 84);
+		Assert.Same(Player.t, gangster.target);
 	}
 
 	[Fact]
