@@ -66,11 +66,10 @@ public class EnterExitManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// A car with this name that is not already disabled must exist. Otherwise FindIndex gives -1
-    /// and the indexer throws.
+    /// A car with this name must exist. Otherwise FindIndex gives -1 and the indexer throws.
     /// </summary>
     public static void SetByName(string name,bool v = false) {
-        int i = cars.FindIndex(el => !el.disabled && el.t.name == name);
+        int i = cars.FindIndex(el => el.t.name == name);
         cars[i].disabled = v;
     }
 

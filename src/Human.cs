@@ -54,6 +54,7 @@ public class Human:MonoBehaviour
 	Transform cam;
 	Transform parent;
 	Human targetHuman;
+	Coroutine goToTarget;
 	/// <summary>
 	/// Multiplier that drops Y, so the camera's forward is flattened onto the ground before it is
 	/// normalized.
@@ -242,7 +243,8 @@ public class Human:MonoBehaviour
 		}
 		else agent.stoppingDistance = stoppingDistance;
 
-		StartCoroutine(GoToTarget(target, speedMlp, attack, stoppingDistance, delay));
+		if (goToTarget != null) StopCoroutine(goToTarget);
+		goToTarget = StartCoroutine(GoToTarget(target, speedMlp, attack, stoppingDistance, delay));
 	}
 	public void SetTargetPos(Vector3 pos)
 	{
@@ -277,7 +279,7 @@ public class Human:MonoBehaviour
 	public void Disable(bool v)
 	{
 		// Включить/Выключить (Отключение NPC при дальней дистанции)
-		go.SetActive(false);
+		go.SetActive(v);
 		pm.mode = v ? PuppetMaster.Mode.Active : PuppetMaster.Mode.Disabled;
 	}
 	IEnumerator GoToTarget(Transform target, float speedMlp, bool attack, float stoppingDistance, float delay)

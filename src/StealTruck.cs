@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -108,23 +109,25 @@ public class StealTruck : MonoBehaviour
 		MiniMap.AddMarker(ammunation, "Ammunation", Color.red);
 		UI.bottomText.text = Tools.t("Купите <color=yellow>пистолет</color>", "Buy <color=yellow>pistol</color>");
 
-		// This listener stays attached, and it reads selected, so pressing buy with nothing
-		// selected would fail.
-		UI.buyButton.onClick.AddListener(() => 
+		// This listener reads selected, so pressing buy with nothing selected would fail. It is
+		// removed once the pistol is bought.
+		UnityAction onBuy = () => 
 		{ 
 			// Compares against the row name, which is the item type's enum name.
 			if(UI.weaponShop.selected.name == "Pistol") buyPistol = true;
-		});
+		};
+		UI.buyButton.onClick.AddListener(onBuy);
 
 		yield return new WaitUntil(() => buyPistol);
+		UI.buyButton.onClick.RemoveListener(onBuy);
 		
 		UI.bottomText.text = Tools.t("Сядьте в <color=yellow>машину</color>","Get in <color=yellow>the car</color>");
 		UI.ShowMarker(car);
 
 		yield return new WaitUntil(() => steve.CarHasName(car.name) && Player.human.CarHasName(car.name));
 
-		// The first child of the icons object is used as the road-block point and later as the
-		// warehouse point.
+		// The first child of the icons object is the road-block point. Its trigger destroys it, so
+		// the first child is later the warehouse point.
 		icon = icons.GetChild(0);
 		icon.gameObject.SetActive(true);
 		MiniMap.AddMarker(icon, "Point", Color.blue);
@@ -184,7 +187,7 @@ public class StealTruck : MonoBehaviour
 		UI.bottomText.text = Tools.t("Отвезите грузовик <color=yellow>на склад</color>","Drive to <color=yellow>the warehouse</color>");
 
 		for(int i = 0; i < roads.Length; i++)
-			Roads.Block(roads[i], true);
+			Roads.Block(roads[i], false);
 
 		icon = icons.GetChild(0);
 		icon.gameObject.SetActive(true);

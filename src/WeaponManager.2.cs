@@ -86,11 +86,11 @@ public class WeaponManager : MonoBehaviour
 	}
 	public void RemoveWeapon()
 	{
-		// The next weapon is shown before the old one is removed, so removing the last list entry
-		// leaves the index pointing past the end.
+		// The next weapon is shown before the old one is removed, and the index then follows it.
 		Weapon w = currentWeapon;
 		NextWeapon();
 		weapon.Remove(w);
+		currentWeaponInd = weapon.IndexOf(currentWeapon);
 	}
 	public void Attack()
 	{

@@ -23,6 +23,7 @@ public class MissionTests : GameTest {
 		Assert.Contains("AppMetrica: Пройдена 2 миссия", o);
 		Assert.Equal(700, Player.money);
 		Assert.True(Player.human.wm.HasWeapon("Pistol"));
+		Assert.DoesNotContain(Roads.GetPeopleRoads(), road => road.blocked);
 	}
 
 	[Fact]

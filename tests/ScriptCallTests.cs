@@ -40,11 +40,19 @@ public class ScriptCallTests : GameTest {
 		Assert.False(gangster.agent.enabled);
 		gangster.SetTargetMuscle("Head");
 		Assert.Equal("mixamorig:Head", gangster.targetMuscle.name);
+		gangster.Disable(false);
+		Assert.False(gangster.go.activeSelf);
+		Assert.Equal(PuppetMaster.Mode.Disabled, gangster.pm.mode);
+		gangster.Disable(true);
+		Assert.True(gangster.go.activeSelf);
+		Assert.Equal(PuppetMaster.Mode.Active, gangster.pm.mode);
+		PlacePlayer(-6, 320, 0);
+		for (int i = 0; i < 3; i++) gangster.ReceiveDamage(Player.human, 1, "Pistol");
+		Play("wait 0.1");
+		// After three hits one chase runs, so the walk blends in by one step a frame.
+		Assert.InRange(gangster.anim.GetFloat("Forward"), 0.5f, 0.8f);
 		gangster.SetTargetMuscle("mixamorig");
 		Assert.Null(gangster.targetMuscle);
-		gangster.Disable(true);
-		Assert.False(gangster.go.activeSelf);
-		Assert.Equal(PuppetMaster.Mode.Active, gangster.pm.mode);
 	}
 
 	[Fact]
@@ -62,7 +70,7 @@ public class ScriptCallTests : GameTest {
 	}
 
 	[Fact]
-	public void ADisabledCarCannotBeEntered() {
+	public void ADisabledCarCannotBeEnteredUntilEnabledAgain() {
 		Play("wait 2");
 		EnterExitCar car = EnterExitManager.GetByName("Car1");
 		car.go.SetActive(true);
@@ -70,5 +78,7 @@ public class ScriptCallTests : GameTest {
 		Assert.True(car.disabled);
 		PlacePlayer(0, 29, 0);
 		Assert.DoesNotContain("EnterExitCar", Play("wait 1", "screen"));
+		EnterExitManager.SetByName("Car1");
+		Assert.Contains("EnterExitCar", Play("wait 1", "screen"));
 	}
 }
