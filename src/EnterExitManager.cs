@@ -82,8 +82,8 @@ public class EnterExitManager : MonoBehaviour {
                 enter.SetActive(false);
             }
             // Because of short-circuiting, currentCar is searched only while on foot. Inside a car
-            // it keeps the entered car. The range is under 25 units.
-            if (Player.human.car != null || ((currentCar = cars.Find(el => !el.disabled && el.go.activeSelf && Tools.getDist(Player.t, el.t) < 25)) != null)) {
+            // it keeps the entered car. The range is under 5 units.
+            if (Player.human.car != null || ((currentCar = cars.Find(el => !el.disabled && el.go.activeSelf && Tools.getSqrDist(Player.t, el.t) < 25)) != null)) {
                 enter.SetActive(true);
             }
             yield return wait;

@@ -63,8 +63,8 @@ public class MeetSteve : MonoBehaviour {
         yield return new WaitForSeconds(4);
         UI.self.ShowHelp(Tools.t("Направляйтесь к иконке 'S' на миникарте, чтобы встретиться со Стивом", "Follow the 'S' icon on radar to meet Steve"));
 
-        // Waits until the player is within 4 units of Steve.
-        yield return new WaitUntil(() => Tools.getDist(steve.t, Player.human.t) < 4);
+        // Waits until the player is within 2 units of Steve.
+        yield return new WaitUntil(() => Tools.getSqrDist(steve.t, Player.human.t) < 4);
 
         // The UI is hidden during the face-to-face dialog and restored after it.
         UI.Show(false);
@@ -103,9 +103,9 @@ public class MeetSteve : MonoBehaviour {
         MiniMap.AddMarker(steve.t, "Point", Color.green);
         UI.bottomText.text = Tools.t("Следуйте за <color=yellow>Стивом</color>", "Follow <color=yellow>Steve</color>");
 
-        // Continues once Steve has reached the car and the player is either within 4 of Steve or
-        // within 100 of the car.
-        yield return new WaitUntil(() => steve.reachTarget && (Tools.getDist(steve.t, Player.t) < 4 || Tools.getDist(car, Player.t) < 100));
+        // Continues once Steve has reached the car and the player is either within 2 of Steve or
+        // within 10 of the car.
+        yield return new WaitUntil(() => steve.reachTarget && (Tools.getSqrDist(steve.t, Player.t) < 4 || Tools.getSqrDist(car, Player.t) < 100));
 
         UI.Show(false);
 

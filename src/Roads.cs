@@ -41,7 +41,7 @@ public class Roads : MonoBehaviour {
 		for (int i = 0; i < _roads.Length; i++) {
 			// Compares the destination against the start of whichever lane of each road is nearer
 			// to it.
-			if ((dist = Tools.getDistPos(t.position, _roads[i].GetPoints(t)[0])) < closest) {
+			if ((dist = Tools.getSqrDistPos(t.position, _roads[i].GetPoints(t)[0])) < closest) {
 				closest = dist;
 				index = i;
 			}
@@ -79,7 +79,7 @@ public class Road {
 		if (width < 49 || blocked) {
 			return false;
 		}
-		float dist = Tools.getDistPos(t.position, points[0]), dist2 = Tools.getDistPos(t.position, points2[0]);
+		float dist = Tools.getSqrDistPos(t.position, points[0]), dist2 = Tools.getSqrDistPos(t.position, points2[0]);
 		// 1000 is a squared distance, about 31.6 units to the start of either lane.
 		if (dist > 1000 && dist2 > 1000) {
 			return false;
@@ -107,7 +107,7 @@ public class Road {
 	}
 
 	public List<Vector3> GetPoints(Transform t) {
-		return Tools.getDistPos(t.position, points2[0]) < Tools.getDistPos(t.position, points[0])
+		return Tools.getSqrDistPos(t.position, points2[0]) < Tools.getSqrDistPos(t.position, points[0])
 							? points2
 							: points;
 	}

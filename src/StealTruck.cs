@@ -73,8 +73,8 @@ public class StealTruck : MonoBehaviour
 
 		MiniMap.AddMarker(steve.t, "S", Color.white);
 
-		// Waits until the player is within 4 units of Steve.
-		yield return new WaitUntil(() => Tools.getDist(steve.t, Player.human.t) < 4f);
+		// Waits until the player is within 2 units of Steve.
+		yield return new WaitUntil(() => Tools.getSqrDist(steve.t, Player.human.t) < 4f);
 		
 		UI.Show(false);
 		// Turns Steve toward the player before the conversation.

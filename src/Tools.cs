@@ -29,11 +29,11 @@ public class Tools : MonoBehaviour {
 	/// <summary>
 	/// Returns the squared distance, so callers must compare against squared thresholds.
 	/// </summary>
-	public static float getDist(Transform from, Transform to) {
+	public static float getSqrDist(Transform from, Transform to) {
 		return (from.position - to.position).sqrMagnitude;
 	}
 
-	public static float getDistPos(Vector3 from, Vector3 to) {
+	public static float getSqrDistPos(Vector3 from, Vector3 to) {
 		return (from - to).sqrMagnitude;
     }
 

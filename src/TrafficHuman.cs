@@ -29,7 +29,7 @@ public class TrafficHuman : MonoBehaviour
 	void Update()
 	{
 		// Если достигли точку, то перейти к следующей
-		if (Tools.getDistPos(t.position,roadPoints[currentPoint])<1f)
+		if (Tools.getSqrDistPos(t.position,roadPoints[currentPoint])<1f)
 		{
 			// Обратно, если в конце
 			if (currentPoint==roadPoints.Count-1) reverse = true;
