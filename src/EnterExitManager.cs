@@ -16,9 +16,9 @@ public class EnterExitManager : MonoBehaviour {
     Transform spawnPoints;
 
     void Awake() {
-        GameObject[] cars1 = GameObject.FindGameObjectsWithTag("EnterExit");
-        for (int i = 0; i < cars1.Length; i++) {
-            cars.Add(new EnterExitCar(cars1[i]));
+        GameObject[] carsGO = GameObject.FindGameObjectsWithTag("EnterExit");
+        for (int i = 0; i < carsGO.Length; i++) {
+            cars.Add(new EnterExitCar(carsGO[i]));
         }
         enter = GameObject.Find("EnterExitCar");
         enter.SetActive(false);
@@ -98,10 +98,9 @@ public class EnterExitManager : MonoBehaviour {
         WaitForSeconds wait = new WaitForSeconds(7);
         int carsCount = 5;
         for (int i = 0; i < spawnPoints.childCount; i++) {
-            int d = 0;
             int[] rnd = Tools.Shuffle(carsCount);
             for (int j = 0; j < carsCount; j++) {
-                GameObject car = Object.Instantiate(carsPool.GetChild(rnd[d++]).gameObject, spawnPoints.GetChild(i).position, spawnPoints.GetChild(i).localRotation);
+                GameObject car = Object.Instantiate(carsPool.GetChild(rnd[j]).gameObject, spawnPoints.GetChild(i).position, spawnPoints.GetChild(i).localRotation);
                 car.transform.parent = spawnPoints.GetChild(i);
                 cars.Add(new EnterExitCar(car));
             }

@@ -8,7 +8,6 @@ public class Gizmo : MonoBehaviour {
         // Expects "Road Objects" to have at least 10 children with MeshFilters.
         for (int j = 0; j < 10; j++) {
             Mesh mesh = rob.GetChild(j).GetComponent<MeshFilter>().sharedMesh;
-            int cnt = mesh.vertexCount;
             Gizmos.color = Color.red;
             // Marks the midpoint of vertices i-1 and i every 100 vertices. The first mark is red,
             // the rest green.

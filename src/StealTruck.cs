@@ -61,7 +61,7 @@ public class StealTruck : MonoBehaviour
 		yield return new WaitForSeconds(10);
 		UI.phoneButtonGO.SetActive(true);
 
-		Dialog.AddPhrase(Tools.t("Брат, срочно приезжай. Есть важное дело, не по телефону.", "I need you to come, bro. It's very important, not on the phone"), default(emotions), null);
+		Dialog.AddPhrase(Tools.t("Брат, срочно приезжай. Есть важное дело, не по телефону.", "I need you to come, bro. It's very important, not on the phone"));
 		// Clears earlier listeners so the phone button only starts this call.
 		UI.phoneButton.onClick.RemoveAllListeners();
 		UI.phoneButton.onClick.AddListener(() => { Dialog.self.StartCall(); });
@@ -80,16 +80,16 @@ public class StealTruck : MonoBehaviour
 		// Turns Steve toward the player before the conversation.
 		steve.t.rotation = Quaternion.LookRotation(Player.t.position - steve.t.position);
 
-		Dialog.AddPhrase(Tools.t("Какие дела? Уже нашел куда потратить навар?", "What's up? Have you already found how to spend the cash?"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("А мне пришло дело посерьезней! Это тысячи долларов братан!", "I've got more serious business! Thousands of dollars, bro!"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Звучит серьезно, в чем суть?</color>", "<color=yellow>Sounds serious, what's the deal?</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Конечно, серьезно! Сегодня по южному шоссе поедет фура, гружённая техникой", "Of course it's serious! The truck full of electronics is going to go on the South Highway today"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Такие фуры обычно застрахованы и водители особо не сопротивляются, так что это будет легкой добычей", "Such kind of trucks are usually insured so drivers don't resist. It'll be easy prey"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Насколько это безопасно?</color>", "<color=yellow>How safe is it?</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Говорю же, эти жирные тупицы боятся за свою жизнь больше, чем за груз, который и так застрахован", "I'm telling you, those fat dummies are care about their life more than about cargo which is insured"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Нам нужно всего лишь припугнуть их пушкой", "We just need to show them a gun"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Но у меня нет пушки!</color>", "<color=yellow>But I don't have a gun</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Поехали, я знаю где достать", "Go, I know where to get it"), default(emotions), null);
+		Dialog.AddPhrase(Tools.t("Какие дела? Уже нашел куда потратить навар?", "What's up? Have you already found how to spend the cash?"));
+		Dialog.AddPhrase(Tools.t("А мне пришло дело посерьезней! Это тысячи долларов братан!", "I've got more serious business! Thousands of dollars, bro!"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Звучит серьезно, в чем суть?</color>", "<color=yellow>Sounds serious, what's the deal?</color>"));
+		Dialog.AddPhrase(Tools.t("Конечно, серьезно! Сегодня по южному шоссе поедет фура, гружённая техникой", "Of course it's serious! The truck full of electronics is going to go on the South Highway today"));
+		Dialog.AddPhrase(Tools.t("Такие фуры обычно застрахованы и водители особо не сопротивляются, так что это будет легкой добычей", "Such kind of trucks are usually insured so drivers don't resist. It'll be easy prey"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Насколько это безопасно?</color>", "<color=yellow>How safe is it?</color>"));
+		Dialog.AddPhrase(Tools.t("Говорю же, эти жирные тупицы боятся за свою жизнь больше, чем за груз, который и так застрахован", "I'm telling you, those fat dummies are care about their life more than about cargo which is insured"));
+		Dialog.AddPhrase(Tools.t("Нам нужно всего лишь припугнуть их пушкой", "We just need to show them a gun"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Но у меня нет пушки!</color>", "<color=yellow>But I don't have a gun</color>"));
+		Dialog.AddPhrase(Tools.t("Поехали, я знаю где достать", "Go, I know where to get it"));
 		Dialog.self.StartDialog();
 		yield return new WaitUntil(() => Dialog.ended);
 		
@@ -168,11 +168,11 @@ public class StealTruck : MonoBehaviour
 
 		UI.ShowBlackScreen(false);
 
-		Dialog.AddPhrase(Tools.t("Эй! Что за дела? Кретины, уберите свою тачку с дороги!", "Hey! What's going on? Get your fucking car out of the road, morons!"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Эй идиот, теперь это наша фура! Проваливай!</color>", "<color=yellow>Hey idiot, now it's our truck! Get lost!</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Черт! Только не это, меня уволят, а у меня жена и дети", "Fuck! Not again! I'll get fired, and I'm have a wife and children"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Кретин, вали пока я не продырявил твою башку!</color>", "<color=yellow>Get lost before I make a hole in your head, moron!</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Блядь, подождите, прострелите мне ногу, ни то шеф меня уволит, а мне нужна эта работа!", "Fuck! Fuck! Please shoot my leg, otherwise the boss will fire me and I need this job!"), default(emotions), null);
+		Dialog.AddPhrase(Tools.t("Эй! Что за дела? Кретины, уберите свою тачку с дороги!", "Hey! What's going on? Get your fucking car out of the road, morons!"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Эй идиот, теперь это наша фура! Проваливай!</color>", "<color=yellow>Hey idiot, now it's our truck! Get lost!</color>"));
+		Dialog.AddPhrase(Tools.t("Черт! Только не это, меня уволят, а у меня жена и дети", "Fuck! Not again! I'll get fired, and I'm have a wife and children"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Кретин, вали пока я не продырявил твою башку!</color>", "<color=yellow>Get lost before I make a hole in your head, moron!</color>"));
+		Dialog.AddPhrase(Tools.t("Блядь, подождите, прострелите мне ногу, ни то шеф меня уволит, а мне нужна эта работа!", "Fuck! Fuck! Please shoot my leg, otherwise the boss will fire me and I need this job!"));
 		Dialog.self.StartDialog();
 		yield return new WaitUntil(() => Dialog.ended);
 
@@ -213,16 +213,16 @@ public class StealTruck : MonoBehaviour
 		
 		UI.ShowBlackScreen(false);
 
-		Dialog.AddPhrase(Tools.t("Ага, вот эти двое подогнали мне ту тачку", "So, these two guys brought me that car"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Эй, вы кто такие?</color>", "<color=yellow>Hey, who are you?</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Ты взял машину не того человека, парень!", "You stole the wrong man's car, boy!"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Стойте, парни, мы не думали кого-то обидеть, я сын Джеффри Минденсанти</color>", "<color=yellow>Guys, please stop! I'am son of Jeffry Mindesanti, we didn't want to offend someone</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Мы думали это тачка какого-то лоха и хотели поднять немного денег</color>", "<color=yellow>We thought it's a car of a looser and wanted to make some money</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Только из уважения к твоему покойному отцу, я заберу эту фуру", "Only out of respect for your late father I'll take this truck"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("и еще по 5 штук с каждого, и оставлю вас в живых! А теперь щенки ноги в руки и бежать", "and 5 grands from each and let you live! Now get lost, puppies"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("<color=yellow>Парни, но у нас нет столько бабок!</color>", "<color=yellow>Guys, we don't have so much money!</color>"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Меня редко волнуют чужие проблемы. Но вам повезло, я дам вам шанс их отработать", "I seldom care about someone else's problems, but you're lucky, I'll give you a chance to show what you can do"), default(emotions), null);
-		Dialog.AddPhrase(Tools.t("Подваливайте в стрип бар завтра, я дам вам немного работы", "Come to the strip club tomorrow, I'll give you some work"), default(emotions), null);
+		Dialog.AddPhrase(Tools.t("Ага, вот эти двое подогнали мне ту тачку", "So, these two guys brought me that car"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Эй, вы кто такие?</color>", "<color=yellow>Hey, who are you?</color>"));
+		Dialog.AddPhrase(Tools.t("Ты взял машину не того человека, парень!", "You stole the wrong man's car, boy!"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Стойте, парни, мы не думали кого-то обидеть, я сын Джеффри Минденсанти</color>", "<color=yellow>Guys, please stop! I'am son of Jeffry Mindesanti, we didn't want to offend someone</color>"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Мы думали это тачка какого-то лоха и хотели поднять немного денег</color>", "<color=yellow>We thought it's a car of a looser and wanted to make some money</color>"));
+		Dialog.AddPhrase(Tools.t("Только из уважения к твоему покойному отцу, я заберу эту фуру", "Only out of respect for your late father I'll take this truck"));
+		Dialog.AddPhrase(Tools.t("и еще по 5 штук с каждого, и оставлю вас в живых! А теперь щенки ноги в руки и бежать", "and 5 grands from each and let you live! Now get lost, puppies"));
+		Dialog.AddPhrase(Tools.t("<color=yellow>Парни, но у нас нет столько бабок!</color>", "<color=yellow>Guys, we don't have so much money!</color>"));
+		Dialog.AddPhrase(Tools.t("Меня редко волнуют чужие проблемы. Но вам повезло, я дам вам шанс их отработать", "I seldom care about someone else's problems, but you're lucky, I'll give you a chance to show what you can do"));
+		Dialog.AddPhrase(Tools.t("Подваливайте в стрип бар завтра, я дам вам немного работы", "Come to the strip club tomorrow, I'll give you some work"));
 		Dialog.self.StartDialog();
 		yield return new WaitUntil(() => Dialog.ended);
 
